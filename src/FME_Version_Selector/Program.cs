@@ -68,7 +68,7 @@ namespace FME_Version_Selector
                 return;
             }
             Console.WriteLine("Starting: " + fmepath);
-            string exepath = "\"" + fmepath + "\"";
+            string exepath = fmepath;
             string path2 = "\"" + path + "\"";
             ProcessStartInfo p = new ProcessStartInfo(exepath, path2);
             Process.Start(p);
