@@ -4,7 +4,7 @@ cd "$(dirname "$0")/.."
 exe=src/FME_Version_Selector/bin/Debug/net48/FME_Version_Selector.exe
 fme="$PWD/stubs/fme/fme.exe"
 t=$(mktemp -d "/tmp/fme test.XXXXXX") pass=0 fail=0
-fmw() { f="$t/$1"; shift; printf '%s\n' "$@" > "$f"; }
+fmw() { printf '%s\n' "${@:2}" > "$t/$1"; }
 
 # try NAME EXPECT ACTION [ARG]: start the program, answer its box or dialog, then check that it
 # ended and that its whole output matches the pattern EXPECT (after a box: nothing started).
