@@ -7,15 +7,15 @@ t=$(mktemp -d "/tmp/fme test.XXXXXX") pass=0 fail=0
 fmw() { printf '%s\n' "${@:2}" > "$t/$1"; }
 
 # try NAME EXPECT ACTION [ARG]: start the program, answer its box or dialog, then check that it
-# ended and that its whole output matches the pattern EXPECT (after a box: nothing started).
+# ended and that its whole standard output matches the pattern EXPECT (after a box: nothing started).
 try() {
-  mono "$exe" "${@:4}" > "$t/out" 2>&1 & pid=$!
+  mono "$exe" "${@:4}" > "$t/out" 2> "$t/err" & pid=$!
   case $3 in
     box) timeout 30 xdotool search --sync --onlyvisible --name '^OK$' > /dev/null && xdotool key Return ;;
     dialog) timeout 30 xdotool search --sync --onlyvisible --name "Choose FME workspace to open" > /dev/null &&
       sleep 1 && xdotool type "$t/w.fmw" && xdotool key Return ;;
   esac && timeout 20 tail --pid=$pid -f /dev/null && [[ $(< "$t/out") == $2 ]] && pass=$((pass+1)) && return
-  fail=$((fail+1)); kill $pid 2> /dev/null; echo "FAIL: $1"; cat "$t/out"
+  fail=$((fail+1)); kill $pid 2> /dev/null; echo "FAIL: $1"; cat "$t/out" "$t/err"
 }
 
 fmw w.fmw '#! <WORKSPACE' "#    \"$fme\" w.fmw"
