@@ -27,13 +27,13 @@ namespace FME_Version_Selector
 
             if (path.Trim() == "")
             {
-                DialogResult res3 = MessageBox.Show(String.Format("Syntax: \"{0}\" [fme_workspace.fmw]", Application.ExecutablePath));
+                MessageBox.Show(String.Format("Syntax: \"{0}\" [fme_workspace.fmw]", Application.ExecutablePath));
                 return;
             }
 
             if (!File.Exists(path))
             {
-                DialogResult res2 = MessageBox.Show("Workspace file not found: " + path);
+                MessageBox.Show("Workspace file not found: " + path);
                 return;
             }
 
@@ -56,7 +56,7 @@ namespace FME_Version_Selector
             sr.Close();
             if (fmepath == "")
             {
-                DialogResult res2 = MessageBox.Show("FME path not found in workspace !?!");
+                MessageBox.Show("FME path not found in workspace !?!");
                 return;
             }
 
@@ -64,7 +64,7 @@ namespace FME_Version_Selector
             if (!File.Exists(fmepath))
             {
                 Console.WriteLine("FME Workbench not found: " + fmepath);
-                DialogResult res2 = MessageBox.Show("Designated FME not found, did you uninstall it ?");
+                MessageBox.Show("Designated FME not found, did you uninstall it ?");
                 return;
             }
             Console.WriteLine("Starting: " + fmepath);
