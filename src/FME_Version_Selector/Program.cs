@@ -68,9 +68,8 @@ namespace FME_Version_Selector
                 return;
             }
             Console.WriteLine("Starting: " + fmepath);
-            string exepath = fmepath;
             string path2 = "\"" + path + "\"";
-            ProcessStartInfo p = new ProcessStartInfo(exepath, path2);
+            ProcessStartInfo p = new ProcessStartInfo(fmepath, path2);
             Process.Start(p);
             System.Threading.Thread.Sleep(3000);
         }
